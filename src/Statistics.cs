@@ -27,10 +27,9 @@ namespace BraroMex.JY.StatisticsMatlab
 
                     string ctfFilePath= assembly.Location;
 
-                    // Strips the file name to get the folder, e.g. "dir\sub\Statistics.dll"
-                    // becomes "dir\sub". With no backslash this gives -1, Remove throws, and the
-                    // catch below records it.
-                    int lastDelimeter= ctfFilePath.LastIndexOf(@"\");
+                    // Strips the file name to get the folder, e.g. "dir/sub/Statistics.dll"
+                    // becomes "dir/sub", with the platform's own separator.
+                    int lastDelimeter= ctfFilePath.LastIndexOf(Path.DirectorySeparatorChar);
 
                     ctfFilePath= ctfFilePath.Remove(lastDelimeter, (ctfFilePath.Length - lastDelimeter));
 
