@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
+using System.Threading.Tasks;
 using MathWorks.MATLAB.NET.Arrays;
 
 namespace MathWorks.MATLAB.NET.Utility
@@ -132,7 +133,7 @@ namespace MathWorks.MATLAB.NET.Utility
             using (Process octave = Process.Start(start))
             {
                 // Both streams are drained at once, so a full pipe cannot stall Octave.
-                var error = octave.StandardError.ReadToEndAsync();
+                Task<string> error = octave.StandardError.ReadToEndAsync();
                 octave.StandardOutput.ReadToEnd();
                 octave.WaitForExit();
                 if (octave.ExitCode != 0)
